@@ -440,6 +440,7 @@ internal unsafe partial class Module1 {
         // below always means failure.
         if (length == 0u) {
             *result = 0;
+            if (puTextLen != null) *(int*)puTextLen = 0;
             return result;
         }
 
@@ -668,102 +669,113 @@ internal unsafe partial class Module1 {
 
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void* DeleteBufferObject(aw* p0, uint p1);
+    internal static unsafe void* DeleteBufferObject(aw* p0, uint p1) {
+        mx(p0);
+        return DeleteTrackedObject((bh*)p0, p1);
+    }
 
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void* DeleteTrackedObject(bh* p0, uint p1);
+    internal static unsafe void* DeleteTrackedObject(bh* p0, uint p1) {
+        if ((p1 & 1u) != 0u) {
+            L_LocalFree(p0, 0, null);
+        }
+
+        return p0;
+    }
 
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void* DeleteCallbackObject(CBindStatusCallback* p0, uint p1);
+    internal static unsafe void* DeleteCallbackObject(CBindStatusCallback* p0, uint p1) {
+        return DeleteTrackedObject((bh*)p0, p1);
+    }
 
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void* DeleteSvgRasterizer(CSvgRasterizer* p0, uint p1);
 
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("lkernel.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void L_LocalFree(void* p0, [MarshalAs(UnmanagedType.I4)] int p1, char* p2);
 
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("gdi32.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe HBITMAP__* CreateCompatibleBitmap(HDC__* p0, [MarshalAs(UnmanagedType.I4)] int p1, [MarshalAs(UnmanagedType.I4)] int p2);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("lkernel.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void L_ResourceRemove([MarshalAs(UnmanagedType.U4)] RESOURCE_TYPE p0, void* p1, [MarshalAs(UnmanagedType.I4)] int p2, char* p3);
 
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("gdi32.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void* SelectObject(HDC__* p0, void* p1);
 
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("kernel32.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern uint GetTickCount();
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("lkernel.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     internal static extern unsafe int L_WideToUTF8(char* p0, [MarshalAs(UnmanagedType.U4)] uint p1, sbyte* p2, [MarshalAs(UnmanagedType.U4)] uint p3);
 
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("lkernel.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void L_ResourceAdd([MarshalAs(UnmanagedType.U4)] RESOURCE_TYPE p0, void* p1, [MarshalAs(UnmanagedType.I4)] int p2, char* p3);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("user32.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int GetWindowRect(HWND__* p0, tagRECT* p1);
 
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("gdi32.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe HDC__* CreateCompatibleDC(HDC__* p0);
 
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("lkernel.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int L_StartRedirectToBuffer(void** p0, L_HFILE__** p1, [MarshalAs(UnmanagedType.U4)] uint p2, byte* p3, [MarshalAs(UnmanagedType.U4)] uint p4, [MarshalAs(UnmanagedType.U4)] uint p5);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("lkernel.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int L_WideFromUTF8(sbyte* p0, [MarshalAs(UnmanagedType.U4)] uint p1, char* p2, [MarshalAs(UnmanagedType.U4)] uint p3);
 
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("lkernel.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int L_SetGlobalRedirectFunctions(char* p0, [MarshalAs(UnmanagedType.U4)] uint p1, tagREDIRECTFUNCTIONS* p2);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [DllImport("msvcrt.dll", EntryPoint = "strchr", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     internal static extern unsafe sbyte* FindChar(sbyte* p0, [MarshalAs(UnmanagedType.I4)] int p1);
 
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("user32.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe HWND__* SetActiveWindow(HWND__* p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [DllImport("msvcrt.dll", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe sbyte* strstr(sbyte* p0, sbyte* p1);
 
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("user32.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int SendMessageW(HWND__* p0, [MarshalAs(UnmanagedType.U4)] uint p1, [MarshalAs(UnmanagedType.U4)] uint p2, [MarshalAs(UnmanagedType.I4)] int p3);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("kernel32.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void* LocalFree(void* p0);
 
@@ -771,18 +783,18 @@ internal unsafe partial class Module1 {
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe sbyte* L_HtmlFindAndSkipTag(sbyte* p0, [MarshalAs(UnmanagedType.U4)] uint p1, sbyte* p2, [MarshalAs(UnmanagedType.I4)] int p3);
 
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("lkernel.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int L_ManageMemory([MarshalAs(UnmanagedType.U4)] L_MEMORY_COMMAND p0, [MarshalAs(UnmanagedType.U8)] ulong p1, ulong* p2);
 
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("gdi32.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe HENHMETAFILE__* CloseEnhMetaFile(HDC__* p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("user32.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int OffsetRect(tagRECT* p0, [MarshalAs(UnmanagedType.I4)] int p1, [MarshalAs(UnmanagedType.I4)] int p2);
 
@@ -790,7 +802,7 @@ internal unsafe partial class Module1 {
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
     internal static extern unsafe int L_HtmlUpdatePaths(sbyte* p0, aw* p1, [MarshalAs(UnmanagedType.I4)] int p2, int* p3);
 
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("lkernel.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int L_GetRedirectFunctions(tagREDIRECTFUNCTIONS* p0, [MarshalAs(UnmanagedType.U4)] uint p1, [MarshalAs(UnmanagedType.U4)] L_REDIRECT_TYPE p2, [MarshalAs(UnmanagedType.I4)] int p3);
@@ -799,32 +811,32 @@ internal unsafe partial class Module1 {
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe sbyte* StrInsert(sbyte* p0, [MarshalAs(UnmanagedType.U4)] uint p1, [MarshalAs(UnmanagedType.U4)] uint p2, sbyte* p3);
 
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("gdi32.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe HENHMETAFILE__* SetEnhMetaFileBits([MarshalAs(UnmanagedType.U4)] uint p0, byte* p1);
 
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("gdi32.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe uint GetEnhMetaFileHeader(HENHMETAFILE__* p0, [MarshalAs(UnmanagedType.U4)] uint p1, tagENHMETAHEADER* p2);
 
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [DllImport("msvcrt.dll", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int strcpy_s(sbyte* p0, [MarshalAs(UnmanagedType.U4)] uint p1, sbyte* p2);
 
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("lkernel.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int L_SetRedirectFunctions(tagREDIRECTFUNCTIONS* p0, [MarshalAs(UnmanagedType.U4)] L_REDIRECT_TYPE p1, [MarshalAs(UnmanagedType.I4)] int p2);
 
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("gdi32.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe HDC__* CreateEnhMetaFileW(HDC__* p0, char* p1, tagRECT* p2, char* p3);
 
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [DllImport("msvcrt.dll", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int _strnicmp(sbyte* p0, sbyte* p1, [MarshalAs(UnmanagedType.U4)] uint p2);
@@ -834,18 +846,18 @@ internal unsafe partial class Module1 {
     internal static extern unsafe int L_HtmlAddCharset(sbyte** p0, uint* p1);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("gdi32.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int DeleteEnhMetaFile(HENHMETAFILE__* p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("lkernel.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void* L_LocalRealloc(void* p0, [MarshalAs(UnmanagedType.U4)] uint p1, [MarshalAs(UnmanagedType.I4)] int p2, char* p3);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("kernel32.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     internal static extern void Sleep([MarshalAs(UnmanagedType.U4)] uint p0);
 
     [System.Security.SuppressUnmanagedCodeSecurity]
@@ -861,32 +873,32 @@ internal unsafe partial class Module1 {
     internal static extern unsafe void delete(void* p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("gdi32.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int GetDeviceCaps(HDC__* p0, [MarshalAs(UnmanagedType.I4)] int p1);
 
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("lkernel.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void* L_LocalAllocInit([MarshalAs(UnmanagedType.U4)] uint p0, [MarshalAs(UnmanagedType.U4)] uint p1, [MarshalAs(UnmanagedType.I4)] int p2, char* p3);
 
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("lkernel.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int L_StopRedirectToBuffer(void* p0, byte** p1, uint* p2, uint* p3);
 
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("gdi32.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int DeleteDC(HDC__* p0);
 
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("gdi32.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe uint GetEnhMetaFileBits(HENHMETAFILE__* p0, [MarshalAs(UnmanagedType.U4)] uint p1, byte* p2);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("lkernel.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe HENHMETAFILE__* L_WinSetEnhMetaFileBits([MarshalAs(UnmanagedType.U4)] uint p0, byte* p1, [MarshalAs(UnmanagedType.I4)] int p2, char* p3);
 
@@ -894,18 +906,18 @@ internal unsafe partial class Module1 {
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern int LoadLTSVGIfNecessary();
 
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("user32.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe HDC__* GetWindowDC(HWND__* p0);
 
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("kernel32.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void LeaveCriticalSection(_RTL_CRITICAL_SECTION* p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("gdi32.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int CombineTransform(tagXFORM* p0, tagXFORM* p1, tagXFORM* p2);
 
@@ -913,7 +925,7 @@ internal unsafe partial class Module1 {
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void* @new([MarshalAs(UnmanagedType.U4)] uint p0, std.nothrow_t* p1);
 
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("user32.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int GetClientRect(HWND__* p0, tagRECT* p1);
@@ -922,37 +934,37 @@ internal unsafe partial class Module1 {
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int ProcessHtmlImages(aw* p0, char* p1, int* p2, int* p3);
 
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("lkernel.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern int L_OsGetLastError([MarshalAs(UnmanagedType.I4)] int p0);
 
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("gdi32.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int DeleteObject(void* p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("kernel32.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     internal static extern unsafe void EnterCriticalSection(_RTL_CRITICAL_SECTION* p0);
 
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [DllImport("msvcrt.dll", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void* memmove(void* p0, void* p1, uint p2);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("lkernel.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void* L_LocalAlloc([MarshalAs(UnmanagedType.U4)] uint p0, [MarshalAs(UnmanagedType.U4)] uint p1, [MarshalAs(UnmanagedType.I4)] int p2, char* p3);
 
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [DllImport("msvcrt.dll", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe double modf(double p0, double* p1);
 
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("user32.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int ReleaseDC(HWND__* p0, HDC__* p1);
