@@ -21,7 +21,7 @@ fi
 runtime=/opt/mono32-$a32
 if [ ! -x "$runtime/root/usr/bin/mono-sgen" ]; then
   rm -rf "$runtime" && mkdir -p "$runtime"
-  (cd "$runtime" && apt-get download -qq mono-runtime-sgen:"$a32" mono-runtime-common:"$a32" 2>/dev/null &&
+  (cd "$runtime" && apt-get download -qq -o APT::Sandbox::User=root mono-runtime-sgen:"$a32" mono-runtime-common:"$a32" &&
     for d in *.deb; do dpkg-deb -x "$d" root; done)
   sed "s#\$mono_libdir#$runtime/root/usr/lib#" "$runtime/root/etc/mono/config" > "$runtime/config"
 fi
