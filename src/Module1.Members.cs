@@ -63,7 +63,7 @@ internal unsafe partial class Module1 {
     /// The string buffer holds its data, length and capacity where aw does, so it appends the same
     /// way.
     /// </summary>
-    internal static unsafe int mb(bj* self, sbyte* p, uint len) {
+    internal static unsafe int mb(CBufferStringBase* self, sbyte* p, uint len) {
         return mn((aw*)self, (byte*)p, len);
     }
 
@@ -87,14 +87,14 @@ internal unsafe partial class Module1 {
     /// <summary>
     /// The narrow scratch buffer of L_UTF8, with its capacity in bytes at offset 4.
     /// </summary>
-    internal static unsafe sbyte* mh(bl* self, uint count, int keep) {
+    internal static unsafe sbyte* mh(CNarrowScratchBuffer* self, uint count, int keep) {
         return (sbyte*)GrowScratch(self, count, 1u, keep);
     }
 
     /// <summary>
     /// The wide scratch buffer of L_UTF8, with its capacity in wide chars at offset 4.
     /// </summary>
-    internal static unsafe char* mf(bk* self, uint count, int keep) {
+    internal static unsafe char* mf(CWideScratchBuffer* self, uint count, int keep) {
         return (char*)GrowScratch(self, count, 2u, keep);
     }
 

@@ -348,7 +348,7 @@ internal unsafe partial class Module1 {
 
         // One wide char per byte is enough, because UTF-8 never yields more UTF-16 units than
         // bytes. The extra slot is for the terminator.
-        char* text = mf((bk*)((nint)self + 24), length + 1u, 0);
+        char* text = mf((CWideScratchBuffer*)((nint)self + 24), length + 1u, 0);
 
         if (text == null) {
             if (pnRet != null) {
@@ -420,7 +420,7 @@ internal unsafe partial class Module1 {
 
         // Each wide char needs at most 3 UTF-8 bytes, plus one for the terminator. For example, 10
         // chars reserve 31 bytes.
-        result = mh((bl*)((nint)self + 8), length * 3u + 1u, 0);
+        result = mh((CNarrowScratchBuffer*)((nint)self + 8), length * 3u + 1u, 0);
 
         if (result == null) {
             if (pnRet != null) {
@@ -478,7 +478,7 @@ internal unsafe partial class Module1 {
 
         *(int*)((nint)self + 4) = 0;
 
-        result = mb((bj*)self, p, len);
+        result = mb((CBufferStringBase*)self, p, len);
 
         if (result == 1) {
             result = le(self);
@@ -514,7 +514,7 @@ internal unsafe partial class Module1 {
     /// Hands ownership of the held buffer to the caller and empties the holder, so the holder will
     /// not release it.
     /// </summary>
-    internal static unsafe aw* BufferHolderDetach(bd* self) {
+    internal static unsafe aw* BufferHolderDetach(CBufferHolder* self) {
         aw* result;
 
         result = *(aw**)self;
@@ -523,17 +523,17 @@ internal unsafe partial class Module1 {
         return result;
     }
 
-    internal static unsafe bd* BufferHolderInit(bd* self, aw* p) {
+    internal static unsafe CBufferHolder* BufferHolderInit(CBufferHolder* self, aw* p) {
         *(aw**)self = p;
         return self;
     }
 
-    internal static unsafe be* BitmapHolderInit(be* self, _BITMAPHANDLE* p) {
+    internal static unsafe CBitmapHolder* BitmapHolderInit(CBitmapHolder* self, _BITMAPHANDLE* p) {
         *(_BITMAPHANDLE**)self = p;
         return self;
     }
 
-    internal static unsafe bf* CallbackHolderInit(bf* self, CBindStatusCallback* p) {
+    internal static unsafe CCallbackHolder* CallbackHolderInit(CCallbackHolder* self, CBindStatusCallback* p) {
         *(CBindStatusCallback**)self = p;
         return self;
     }
@@ -585,7 +585,7 @@ internal unsafe partial class Module1 {
         }
     }
 
-    internal static unsafe void ReleaseTrackedObject(int line, char* fileName, bh* p) {
+    internal static unsafe void ReleaseTrackedObject(int line, char* fileName, CTrackedObject* p) {
         if (p != null) {
             L_ResourceRemove(RESOURCE_TYPE.RES_TYPE_BUFFER, p, line, fileName);
             DeleteTrackedObject(p, 1u);
@@ -611,7 +611,7 @@ internal unsafe partial class Module1 {
         return p;
     }
 
-    internal static unsafe bh* TrackObject(int line, char* fileName, bh* p) {
+    internal static unsafe CTrackedObject* TrackObject(int line, char* fileName, CTrackedObject* p) {
         if (p != null) {
             L_ResourceAdd(RESOURCE_TYPE.RES_TYPE_BUFFER, p, line, fileName);
         }
@@ -671,12 +671,12 @@ internal unsafe partial class Module1 {
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static unsafe void* DeleteBufferObject(aw* p0, uint p1) {
         mx(p0);
-        return DeleteTrackedObject((bh*)p0, p1);
+        return DeleteTrackedObject((CTrackedObject*)p0, p1);
     }
 
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static unsafe void* DeleteTrackedObject(bh* p0, uint p1) {
+    internal static unsafe void* DeleteTrackedObject(CTrackedObject* p0, uint p1) {
         if ((p1 & 1u) != 0u) {
             L_LocalFree(p0, 0, null);
         }
@@ -687,7 +687,7 @@ internal unsafe partial class Module1 {
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static unsafe void* DeleteCallbackObject(CBindStatusCallback* p0, uint p1) {
-        return DeleteTrackedObject((bh*)p0, p1);
+        return DeleteTrackedObject((CTrackedObject*)p0, p1);
     }
 
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]

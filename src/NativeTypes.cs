@@ -17,7 +17,7 @@ internal struct aw { }
 /// A byte buffer laid out like the first three fields of aw.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 12)]
-internal struct bj { }
+internal struct CBufferStringBase { }
 
 [StructLayout(LayoutKind.Sequential, Size = 12)]
 internal struct CBufferString { }
@@ -26,31 +26,32 @@ internal struct CBufferString { }
 /// A wide scratch buffer: pointer at 0, capacity in wide chars at 4.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 8)]
-internal struct bk { }
+internal struct CWideScratchBuffer { }
 
 /// <summary>
 /// A narrow scratch buffer: pointer at 0, capacity in bytes at 4.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 16)]
-internal struct bl { }
+internal struct CNarrowScratchBuffer { }
 
 /// <summary>
-/// An empty narrow string at 0, an empty wide string at 4, a bl at 8 and a bk at 24.
+/// An empty narrow string at 0, an empty wide string at 4, a CNarrowScratchBuffer at 8 and a
+/// CWideScratchBuffer at 24.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 32)]
 internal struct L_UTF8 { }
 
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct bd { }
+internal struct CBufferHolder { }
 
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct be { }
+internal struct CBitmapHolder { }
 
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct bf { }
+internal struct CCallbackHolder { }
 
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct bh { }
+internal struct CTrackedObject { }
 
 [StructLayout(LayoutKind.Sequential, Size = 4)]
 internal struct CBindStatusCallback { }

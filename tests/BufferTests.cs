@@ -194,7 +194,7 @@ public unsafe class BufferTests {
         Module1.L_LocalFree(buffer, 0, null);
         Assert.Equal(EINVAL, Marshal.GetLastWin32Error());
 
-        bh* tracked = Module1.TrackObject(0, null, (bh*)Module1.L_LocalAlloc(1u, 4u, 0, null));
+        CTrackedObject* tracked = Module1.TrackObject(0, null, (CTrackedObject*)Module1.L_LocalAlloc(1u, 4u, 0, null));
         Module1.ReleaseTrackedObject(0, null, tracked);
         Module1.L_ResourceRemove(RESOURCE_TYPE.RES_TYPE_BUFFER, tracked, 0, null);
         Assert.Equal(ENOENT, Marshal.GetLastWin32Error());

@@ -42,15 +42,15 @@ public unsafe class ModuleTests {
     [Fact]
     public void HoldersHoldAndDetachHandsThePointerOver() {
         IntPtr holder;
-        bd* buffers = Module1.BufferHolderInit((bd*)&holder, (aw*)0x1000);
+        CBufferHolder* buffers = Module1.BufferHolderInit((CBufferHolder*)&holder, (aw*)0x1000);
 
         Assert.True(Module1.BufferHolderDetach(buffers) == (aw*)0x1000);
         Assert.Equal(IntPtr.Zero, holder);
         Assert.True(Module1.BufferHolderDetach(buffers) == null);
 
-        Module1.BitmapHolderInit((be*)&holder, (_BITMAPHANDLE*)0x2000);
+        Module1.BitmapHolderInit((CBitmapHolder*)&holder, (_BITMAPHANDLE*)0x2000);
         Assert.Equal((IntPtr)0x2000, holder);
-        Module1.CallbackHolderInit((bf*)&holder, (CBindStatusCallback*)0x3000);
+        Module1.CallbackHolderInit((CCallbackHolder*)&holder, (CBindStatusCallback*)0x3000);
         Assert.Equal((IntPtr)0x3000, holder);
     }
 }
