@@ -48,8 +48,8 @@ internal static unsafe class Program {
         File.WriteAllBytes(path, metafile);
         Console.WriteLine($"{path}: {metafile.Length} bytes");
 
-        Module1.mx((aw*)page);
-        Module1.mx((aw*)bits);
+        Module1.BufferFree((aw*)page);
+        Module1.BufferFree((aw*)bits);
 
         return 0;
     }

@@ -4,7 +4,7 @@ internal unsafe partial class Module1 {
     /// <summary>
     /// Frees the buffer's block and leaves it with no data, size or capacity.
     /// </summary>
-    internal static unsafe void mx(aw* self) {
+    internal static unsafe void BufferFree(aw* self) {
         void* data = *(void**)self;
 
         if (data != null) {
@@ -20,7 +20,7 @@ internal unsafe partial class Module1 {
     /// Makes the capacity at offset 8 at least uNeeded, keeping the contents and the used size.
     /// Returns the data pointer, or null with the buffer unchanged when the block cannot grow.
     /// </summary>
-    internal static unsafe byte* mo(aw* self, uint uNeeded) {
+    internal static unsafe byte* BufferReserve(aw* self, uint uNeeded) {
         byte* data = *(byte**)self;
 
         if (uNeeded <= (uint)(*(int*)((nint)self + 8))) {
@@ -40,14 +40,14 @@ internal unsafe partial class Module1 {
     /// <summary>
     /// Appends len bytes after the used size. Returns 1, or -1 when there is no memory for them.
     /// </summary>
-    internal static unsafe int mn(aw* self, byte* p, uint len) {
+    internal static unsafe int BufferAppend(aw* self, byte* p, uint len) {
         uint size = (uint)(*(int*)((nint)self + 4));
 
         if (len == 0u) {
             return 1;
         }
 
-        byte* data = mo(self, size + len);
+        byte* data = BufferReserve(self, size + len);
 
         if (data == null) {
             return -1;
@@ -63,17 +63,17 @@ internal unsafe partial class Module1 {
     /// The string buffer holds its data, length and capacity where aw does, so it appends the same
     /// way.
     /// </summary>
-    internal static unsafe int mb(CBufferStringBase* self, sbyte* p, uint len) {
-        return mn((aw*)self, (byte*)p, len);
+    internal static unsafe int BufferStringAppend(CBufferStringBase* self, sbyte* p, uint len) {
+        return BufferAppend((aw*)self, (byte*)p, len);
     }
 
     /// <summary>
     /// Puts a zero after the text without counting it in the length. Returns 1, or -1 when there is
     /// no room for it.
     /// </summary>
-    internal static unsafe int le(CBufferString* self) {
+    internal static unsafe int BufferStringTerminate(CBufferString* self) {
         uint length = (uint)(*(int*)((nint)self + 4));
-        byte* data = mo((aw*)self, length + 1u);
+        byte* data = BufferReserve((aw*)self, length + 1u);
 
         if (data == null) {
             return -1;
@@ -87,14 +87,14 @@ internal unsafe partial class Module1 {
     /// <summary>
     /// The narrow scratch buffer of L_UTF8, with its capacity in bytes at offset 4.
     /// </summary>
-    internal static unsafe sbyte* mh(CNarrowScratchBuffer* self, uint count, int keep) {
+    internal static unsafe sbyte* NarrowScratchReserve(CNarrowScratchBuffer* self, uint count, int keep) {
         return (sbyte*)GrowScratch(self, count, 1u, keep);
     }
 
     /// <summary>
     /// The wide scratch buffer of L_UTF8, with its capacity in wide chars at offset 4.
     /// </summary>
-    internal static unsafe char* mf(CWideScratchBuffer* self, uint count, int keep) {
+    internal static unsafe char* WideScratchReserve(CWideScratchBuffer* self, uint count, int keep) {
         return (char*)GrowScratch(self, count, 2u, keep);
     }
 

@@ -348,7 +348,7 @@ internal unsafe partial class Module1 {
 
         // One wide char per byte is enough, because UTF-8 never yields more UTF-16 units than
         // bytes. The extra slot is for the terminator.
-        char* text = mf((CWideScratchBuffer*)((nint)self + 24), length + 1u, 0);
+        char* text = WideScratchReserve((CWideScratchBuffer*)((nint)self + 24), length + 1u, 0);
 
         if (text == null) {
             if (pnRet != null) {
@@ -420,7 +420,7 @@ internal unsafe partial class Module1 {
 
         // Each wide char needs at most 3 UTF-8 bytes, plus one for the terminator. For example, 10
         // chars reserve 31 bytes.
-        result = mh((CNarrowScratchBuffer*)((nint)self + 8), length * 3u + 1u, 0);
+        result = NarrowScratchReserve((CNarrowScratchBuffer*)((nint)self + 8), length * 3u + 1u, 0);
 
         if (result == null) {
             if (pnRet != null) {
@@ -471,17 +471,18 @@ internal unsafe partial class Module1 {
     }
 
     /// <summary>
-    /// Same replace-not-append rule as BufferAssign; le runs only after a successful copy.
+    /// Same replace-not-append rule as BufferAssign; BufferStringTerminate runs only after a
+    /// successful copy.
     /// </summary>
     internal static unsafe int BufferStringCopy(CBufferString* self, sbyte* p, uint len) {
         int result;
 
         *(int*)((nint)self + 4) = 0;
 
-        result = mb((CBufferStringBase*)self, p, len);
+        result = BufferStringAppend((CBufferStringBase*)self, p, len);
 
         if (result == 1) {
-            result = le(self);
+            result = BufferStringTerminate(self);
         }
 
         return result;
@@ -539,12 +540,12 @@ internal unsafe partial class Module1 {
     }
 
     /// <summary>
-    /// Moves src into self. Whatever self held is released first by mx. Afterwards src has no data,
-    /// size or capacity, so only self owns the block. The fields at offsets 12 and 16 are copied
-    /// but left in src.
+    /// Moves src into self. Whatever self held is released first by BufferFree. Afterwards src
+    /// has no data, size or capacity, so only self owns the block. The fields at offsets 12 and 16
+    /// are copied but left in src.
     /// </summary>
     internal static unsafe void BufferMoveFrom(aw* self, aw* src) {
-        mx(self);
+        BufferFree(self);
 
         *(int*)((nint)self + 4) = *(int*)((nint)src + 4);
         *(int*)((nint)self + 8) = *(int*)((nint)src + 8);
@@ -563,7 +564,7 @@ internal unsafe partial class Module1 {
     /// Asks for the current used length plus len, so len is the extra room needed, not the total.
     /// </summary>
     internal static unsafe byte* BufferGrow(aw* self, uint len) {
-        return mo(self, (uint)(*(int*)((nint)self + 4)) + len);
+        return BufferReserve(self, (uint)(*(int*)((nint)self + 4)) + len);
     }
 
     /// <summary>
@@ -571,7 +572,7 @@ internal unsafe partial class Module1 {
     /// </summary>
     internal static unsafe int BufferAssign(aw* self, byte* p, uint len) {
         *(int*)((nint)self + 4) = 0;
-        return mn(self, p, len);
+        return BufferAppend(self, p, len);
     }
 
     /// <summary>
@@ -670,7 +671,7 @@ internal unsafe partial class Module1 {
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static unsafe void* DeleteBufferObject(aw* p0, uint p1) {
-        mx(p0);
+        BufferFree(p0);
         return DeleteTrackedObject((CTrackedObject*)p0, p1);
     }
 

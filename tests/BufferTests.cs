@@ -46,7 +46,7 @@ public unsafe class BufferTests {
         Assert.Equal(10, *(int*)(buffer + 8));
         Assert.Equal(0, *(int*)(self + 4) | *(int*)(self + 8) | *(int*)(self + 12));
 
-        Module1.mx((aw*)buffer);
+        Module1.BufferFree((aw*)buffer);
     }
 
     [Fact]
@@ -157,7 +157,7 @@ public unsafe class BufferTests {
         Module1.L_LocalFree(old, 0, null);
         Assert.Equal(EINVAL, Marshal.GetLastWin32Error());
 
-        Module1.mx((aw*)target);
+        Module1.BufferFree((aw*)target);
     }
 
     [Fact]
@@ -170,7 +170,7 @@ public unsafe class BufferTests {
         Assert.Equal(2, *(int*)(text + 4));
         Assert.Equal("ng", new string(*(sbyte**)text));
 
-        Module1.mx((aw*)text);
+        Module1.BufferFree((aw*)text);
     }
 
     [Fact]

@@ -45,7 +45,7 @@ public unsafe class HtmlTests {
         Assert.True(*(int*)(net + 4) > width);
         Assert.True(*(int*)(net + 8) > height);
 
-        Module1.mx((aw*)page);
+        Module1.BufferFree((aw*)page);
         *(int*)(net + 4) = -7;
         Assert.True(Module1.InterOpHtmlGetFileInfo((HTMLNET*)net) < 0);
         Assert.Equal(-7, *(int*)(net + 4));
@@ -67,7 +67,7 @@ public unsafe class HtmlTests {
         Assert.Equal(size, metafile[12]);
         Assert.Equal(14, metafile[(size - 20) / 4]);
 
-        Module1.mx((aw*)page);
-        Module1.mx((aw*)bits);
+        Module1.BufferFree((aw*)page);
+        Module1.BufferFree((aw*)bits);
     }
 }
