@@ -130,7 +130,7 @@ internal unsafe partial class Module1 {
     /// Ends an active save redirect, handing the buffer back through the outs that are given, and
     /// clears the active flag, the buffer and the data pointer. An idle one is left alone.
     /// </summary>
-    internal static unsafe void kv(CRedirectSaveToBuffer* self, byte** ppData, uint* puSize, uint* puCapacity) {
+    internal static unsafe void RedirectSaveToBufferStop(CRedirectSaveToBuffer* self, byte** ppData, uint* puSize, uint* puCapacity) {
         if (*(int*)((nint)self + 4) != 0) {
             L_StopRedirectToBuffer(*(void**)self, ppData, puSize, puCapacity);
 
@@ -145,7 +145,7 @@ internal unsafe partial class Module1 {
     /// at offset 8 of the header and of the drawing records that carry one, and 1 is returned so
     /// the enumeration goes on.
     /// </summary>
-    internal static unsafe int li(int data, tagENHMETARECORD* lpmr) {
+    internal static unsafe int AddMetaFileRecordBorders(int data, tagENHMETARECORD* lpmr) {
         int* rect = (int*)data;
         int* bounds = (int*)((nint)lpmr + 8);
 

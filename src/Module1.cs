@@ -248,7 +248,7 @@ internal unsafe partial class Module1 {
     }
 
     internal static unsafe void RedirectSaveToBufferDestroy(CRedirectSaveToBuffer* self) {
-        kv(self, null, null, null);
+        RedirectSaveToBufferStop(self, null, null, null);
     }
 
     /// <summary>
@@ -508,7 +508,7 @@ internal unsafe partial class Module1 {
             return 0;
         }
 
-        return li(data, lpmr);
+        return AddMetaFileRecordBorders(data, lpmr);
     }
 
     /// <summary>
