@@ -28,15 +28,7 @@ internal unsafe partial class Module1 {
     /// </summary>
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool GuidEquals(_GUID* guidOne, _GUID* guidOther) {
-        int equal;
-
-        if (IsEqualGUID(guidOne, guidOther) == 0) {
-            equal = 0;
-        } else {
-            equal = 1;
-        }
-
-        return (byte)equal != 0;
+        return IsEqualGUID(guidOne, guidOther) != 0;
     }
 
     /// <summary>
