@@ -662,25 +662,25 @@ internal unsafe partial class Module1 {
 
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static unsafe void* DeleteBufferObject(aw* p0, uint p1) {
-        BufferFree(p0);
-        return DeleteTrackedObject((CTrackedObject*)p0, p1);
+    internal static unsafe void* DeleteBufferObject(aw* self, uint flags) {
+        BufferFree(self);
+        return DeleteTrackedObject((CTrackedObject*)self, flags);
     }
 
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static unsafe void* DeleteTrackedObject(CTrackedObject* p0, uint p1) {
-        if ((p1 & 1u) != 0u) {
-            L_LocalFree(p0, 0, null);
+    internal static unsafe void* DeleteTrackedObject(CTrackedObject* self, uint flags) {
+        if ((flags & 1u) != 0u) {
+            L_LocalFree(self, 0, null);
         }
 
-        return p0;
+        return self;
     }
 
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static unsafe void* DeleteCallbackObject(CBindStatusCallback* p0, uint p1) {
-        return DeleteTrackedObject((CTrackedObject*)p0, p1);
+    internal static unsafe void* DeleteCallbackObject(CBindStatusCallback* self, uint flags) {
+        return DeleteTrackedObject((CTrackedObject*)self, flags);
     }
 
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
